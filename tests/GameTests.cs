@@ -222,6 +222,7 @@ public class GameTests
         var hopper = GameObject.Find("AMob");
         Put(player, X(hopper) - 0.9f, 0.5f);
         Hold(1);
+        Assert.True(Velocity(player).x < 0);
         Assert.Equal(2, Hearts());
         Put(player, -22, 0.5f);
         Hold(1);
@@ -258,8 +259,8 @@ public class GameTests
         var mob = GameObject.Find("Mob");
         Hold(75);
         Assert.Equal(-3, X(mob), 1);
-        Hold(25);
-        Assert.True(X(mob) < -3);
+        Hold(75);
+        Assert.Equal(-6, X(mob), 0);
         Assert.Equal(-1, mob.transform.localScale.x);
     }
 
@@ -298,16 +299,23 @@ public class GameTests
         Hold(10);
         Assert.True(X(chaser) > x);
         Assert.Equal(2, chaser.transform.localScale.x);
+        Put(player, X(chaser) - 4, 0.5f);
+        x = X(chaser);
+        Hold(10);
+        Assert.True(X(chaser) < x);
+        Assert.Equal(-2, chaser.transform.localScale.x);
         Put(player, 0, 0.5f);
         x = X(chaser);
         Hold(10);
-        Assert.Equal(x - 0.8, X(chaser), 1);
+        Assert.Equal(x + 0.8, X(chaser), 1);
     }
 
     [Fact]
     public void BossShotsFlyLeftAndThreeImmortalsSentBackKillTheBoss()
     {
         var player = Load("Stage2");
+        int start = Engine.frame;
+        GameObject Sent(string name) => Engine.objects.Find(o => o.name == name && o.tag != "Phone" && X(o) > 6);
         Put(player, -20, 0.5f);
         Hold(2);
         var boss = GameObject.Find("Boss");
@@ -318,10 +326,13 @@ public class GameTests
         Attack(player, shot, -20);
         Assert.True(X(shot) < 0);
         Attack(player, boss, -20);
+        Until(() => Sent("Phone(Clone)") != null);
+        Assert.Equal(start + 151, Engine.frame);
         for (int hits = 1; hits <= 3; hits++)
         {
-            Until(() => GameObject.Find("Immortal(Clone)") is { } sent && X(sent) > 6);
-            var immortal = GameObject.Find("Immortal(Clone)");
+            Until(() => Sent("Immortal(Clone)") != null);
+            Assert.Equal(start + 1 + 250 * hits, Engine.frame);
+            var immortal = Sent("Immortal(Clone)");
             Attack(player, immortal, -20);
             Until(() => !Engine.objects.Contains(immortal));
             Assert.Equal(hits == 3, Flipped(boss));
