@@ -323,11 +323,12 @@ public class GameTests
         Assert.Equal("Danger", shot.tag);
         Assert.Contains(shot.transform.position.y, new[] { 1f, 3f, 5f, 7f });
         Assert.Equal(6.86, X(shot), 2);
-        Attack(player, shot, -20);
-        Assert.True(X(shot) < 0);
         Attack(player, boss, -20);
         Until(() => Sent("Phone(Clone)") != null);
         Assert.Equal(start + 151, Engine.frame);
+        shot = Sent("Phone(Clone)");
+        Attack(player, shot, -20);
+        Assert.True(X(shot) < 0);
         for (int hits = 1; hits <= 3; hits++)
         {
             Until(() => Sent("Immortal(Clone)") != null);
