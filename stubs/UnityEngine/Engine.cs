@@ -70,7 +70,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public string name => gameObject.name;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
     }
@@ -119,7 +119,8 @@ namespace UnityEngine
     {
         public static readonly Dictionary<string, Action> scenes = new();
         public static readonly List<GameObject> objects = new();
-        public static HashSet<KeyCode> keys = new(), lastKeys = new();
+        public static HashSet<KeyCode> keys = new();
+        internal static HashSet<KeyCode> lastKeys = new();
         public static int frame;
         public static bool quit;
         internal static double time;

@@ -52,7 +52,7 @@ namespace UnityEngine
         public bool GetBool(string name) => bools.GetValueOrDefault(name);
     }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
@@ -60,8 +60,7 @@ namespace UnityEngine
         public float mass = 1, gravityScale = 1;
         internal Vector3 last;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += force * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime) / mass;
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force / mass;
     }
 
     public class Collider2D : Behaviour
