@@ -11,8 +11,8 @@ public class Boss : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        StartCoroutine("YGNHP");
-        StartCoroutine("DIAM");
+        StartCoroutine("SendPhone");
+        StartCoroutine("SendImmortal");
     }
 
     // Update is called once per frame
@@ -21,22 +21,22 @@ public class Boss : MonoBehaviour
 
     }
 
-    IEnumerator YGNHP()
+    IEnumerator SendPhone()
     {
         int sp = Random.Range(0, 4);
         Vector3 pos = new Vector3(7, 2 * sp + 1, 0);
         GameObject p = Instantiate(Phone, pos, Quaternion.identity);
         yield return new WaitForSeconds(3);
-        StartCoroutine("YGNHP");
+        StartCoroutine("SendPhone");
     }
 
-    IEnumerator DIAM()
+    IEnumerator SendImmortal()
     {
         int sp = Random.Range(0, 4);
         Vector3 pos = new Vector3(7, 2 * sp + 1, 0);
         GameObject m = Instantiate(Immortal, pos, Quaternion.identity);
         yield return new WaitForSeconds(5);
-        StartCoroutine("DIAM");
+        StartCoroutine("SendImmortal");
     }
 
     public void OnTriggerEnter2D(Collider2D col)
