@@ -25,7 +25,7 @@ public class Boss : MonoBehaviour
     {
         int sp = Random.Range(0, 4);
         Vector3 pos = new Vector3(7, 2 * sp + 1, 0);
-        GameObject p = Instantiate(Phone, pos, Quaternion.identity);
+        Instantiate(Phone, pos, Quaternion.identity);
         yield return new WaitForSeconds(3);
         StartCoroutine("SendPhone");
     }
@@ -34,7 +34,7 @@ public class Boss : MonoBehaviour
     {
         int sp = Random.Range(0, 4);
         Vector3 pos = new Vector3(7, 2 * sp + 1, 0);
-        GameObject m = Instantiate(Immortal, pos, Quaternion.identity);
+        Instantiate(Immortal, pos, Quaternion.identity);
         yield return new WaitForSeconds(5);
         StartCoroutine("SendImmortal");
     }

@@ -129,7 +129,7 @@ public class PlayerMove : MonoBehaviour
                 {
                     p = -1;
                 }
-                GameObject ss = Instantiate(Phone, new Vector3(transform.position.x + p * 1f, transform.position.y, 0), Quaternion.identity);
+                Instantiate(Phone, new Vector3(transform.position.x + p * 1f, transform.position.y, 0), Quaternion.identity);
                 Invoke("Wait", 0.5f);
                 atk = false;
             }

@@ -41,8 +41,7 @@ public class UIControls : MonoBehaviour
         }
         if (Input.GetKey(KeyCode.R))
         {
-            string bb = Application.loadedLevelName;
-            UnityEngine.SceneManagement.SceneManager.LoadScene(bb);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Application.loadedLevelName);
         }
         if (PlayerMove.CHP <= 2 || PlayerMove.Playerdead)
         {
