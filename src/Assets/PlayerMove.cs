@@ -25,7 +25,7 @@ public class PlayerMove : MonoBehaviour
     {
         ani = gameObject.GetComponentInChildren<Animator>();
         Playerdead = false;
-        CHP = 3;
+        CHP = MHP;
     }
 
     // Update is called once per frame
@@ -181,7 +181,7 @@ public class PlayerMove : MonoBehaviour
         }
         if (col.gameObject.tag == "AMob")
         {
-            if (rb.velocity.y < -0f)
+            if (rb.velocity.y < 0)
             {
                 if (transform.position.y - 0.5f > col.transform.position.y)
                 {
