@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// One test a job of ../shared/jobs.md, in the example's scenes as the game joins them. The tests of one
-// class run one at a time: the engine and PlayerMove's fields are static.
+// One test for each thing the game does (README), in the example's scenes as the game joins them. The tests
+// of one class run one at a time: the engine and PlayerMove's fields are static.
 public class GameTests
 {
     static GameObject Load(string scene)
